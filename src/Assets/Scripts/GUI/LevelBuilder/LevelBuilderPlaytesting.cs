@@ -1,0 +1,10 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class LevelBuilderPlaytesting : MonoBehaviour
+{
+    void Awake()
+    {
+        SceneManager.LoadScene("levelselect");
+    }
+}

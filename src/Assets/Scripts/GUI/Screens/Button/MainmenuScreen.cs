@@ -1,0 +1,9 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class MainmenuScreen : MonoBehaviour {
+
+	public void Run(){
+		SceneManager.LoadScene ("mainmenu");
+	}
+}

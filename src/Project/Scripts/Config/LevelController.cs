@@ -1,0 +1,59 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using System;
+using System.Collections.Generic;
+
+public static class LevelController
+{
+    public static bool reload;
+    public static bool fromMenu;
+    static string levelFileName = null;
+
+    public static string GetLevel()
+    {
+        try
+        {            
+            // Check if file is test level file.
+            if (GameManager.testLevelFullPath != string.Empty)
+            {
+                string[] level = GameManager.testLevelFullPath.Split('/');
+                levelFileName = level[level.Length - 1];
+                GameManager.saveData.level = -1;
+            }
+            else
+            {
+                levelFileName = GameManager.saveData.world + "/lvl" + GameManager.saveData.level + ".txt";
+                Serializer.SerializeData();
+            }
+
+            // Load the level data from resources.
+            string level_level = null;
+            if (level_level == null)
+                level_level = Resources.Load<TextAsset>("Play/Levels/" + GameManager.saveData.world + "/lvl" + GameManager.saveData.level).text;            
+
+            return level_level;
+        }
+        catch
+        {
+            SceneManager.LoadScene("levelselect");
+            GameManager.saveData.world++;
+            return null;
+        }
+    }
+
+    public static System.Random GetRandom()
+    {        
+        return new System.Random(levelFileName.GetHashCode());        
+    }
+
+    public static void Reload()
+    {
+        reload = true;
+        SceneManager.LoadScene("level");
+    }
+    public static void Next()
+    {
+        GameManager.saveData.level++;
+        GameManager.saveData.targets = new List<PosData>();
+    }
+}

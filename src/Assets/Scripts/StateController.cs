@@ -18,6 +18,8 @@ public static class StateController {
 	}
 
     public static void Transition (Interface gui, ref bool alreadypaused) {
+        if (state == State.thinking)
+            state = State.break_ending;
         if (state == State.break_ending) {
             if (coroutine != null)
                 mb.StopCoroutine(coroutine);

@@ -62,7 +62,7 @@ public class Switch : Tile
 		}
 		base.CollisionEvent(entity);
 		foreground.GetComponent<SpriteRenderer>().flipX = !foreground.GetComponent<SpriteRenderer>().flipX;
-		Tile[] tiles = level.GetTiles();
+		var tiles = level.GetTiles();
 		foreach (Tile tile in tiles)
 		{
 			if (tile as Barrier != null && !tile.clear && (tile as Barrier).barrierColor == barrierColor)

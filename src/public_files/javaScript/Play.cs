@@ -131,8 +131,8 @@ public class Play : MonoBehaviour
 				try
 				{
 					string[] meta = rows[0].Split();
-					Vector2 position = new Vector2( int.Parse(meta[1]), int.Parse(meta[2]));
-					SpriteRender temp = Instantiate(GameManager.go_spriteRender, (Vector3)position, Quaternion.identity).GetComponent<SpriteRender>();
+					Vector2 spritePosition = new Vector2( int.Parse(meta[1]), int.Parse(meta[2]));
+					SpriteRender temp = Instantiate(GameManager.go_spriteRender, (Vector3)spritePosition, Quaternion.identity).GetComponent<SpriteRender>();
 					temp.SetSprite(meta[3]);
 				}
 				catch (Exception e) { Logger.Log("Could not spawn sprite: " + rows[0], "log"); Logger.Log(e.Message, "log"); }

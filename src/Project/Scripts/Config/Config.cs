@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MovementEffects;
 
 // Sets / returns GameObjects based on char level data.
 public static class Config

@@ -124,6 +124,10 @@ public class Interface : MonoBehaviour
                 SceneManager.LoadScene("leveleditor");
             });
        
+        // Moving a volume slider sets and applies that volume.
+        sfxSlider.GetComponent<Slider>().onValueChanged.AddListener(value => { GameManager.saveData.sfxVol = value; Audio.SetVolume(); });
+        musicSlider.GetComponent<Slider>().onValueChanged.AddListener(value => { GameManager.saveData.musicVol = value; Audio.SetVolume(); });
+
         // Allow HUD preview drawing.
         canDraw = true;        
 
@@ -133,6 +137,20 @@ public class Interface : MonoBehaviour
         // Show tutorial if tutorial never started.
         if (GameManager.saveData.world == 1 && GameManager.saveData.level == 1 && savedDataForCurrentLevel == null)
             StartCoroutine(ShowTutorialAfterSeconds());
+    }
+
+    void Update()
+    {
+        // The looping music has come round when its time is back at or below last frame's.
+        timeIsRight = Audio.track1.time <= playTimer;
+        playTimer = Audio.track1.time;
+
+        // dBox manager: a score floater goes a short while after it was made.
+        foreach (KeyValuePair<float, Text> dBox in dBoxes.Where(x => Time.time - x.Key >= 1f).ToList())
+        {
+            Destroy(dBox.Value.gameObject);
+            dBoxes.Remove(dBox);
+        }
     }
 
     private IEnumerator ShowTutorialAfterSeconds()

@@ -103,7 +103,7 @@ public class LevelBuilder : MonoBehaviour
             return;
         }
 
-        string path = string.Empty;
+        string path = Application.dataPath + "/Resources/Play/Levels/" + levelPath + "/" + levelName + ".txt";
         if (path == string.Empty)
         {
             return;
@@ -142,7 +142,7 @@ public class LevelBuilder : MonoBehaviour
 
     public void LoadLevel()
     {
-        string path = string.Empty;
+        string path = Application.dataPath + "/Resources/Play/Levels/" + levelPath + "/" + levelName + ".txt";
         if (path == string.Empty)
         {
             return;
@@ -157,7 +157,7 @@ public class LevelBuilder : MonoBehaviour
         SetLevelPath(path);
 
         string content = reader.ReadToEnd();
-        string[] lines = content.Split('\n');
+        string[] lines = content.Replace("\r", string.Empty).Split('\n');
 
         levelName = path.Split('/').Last().Split('.').First();
 
@@ -166,7 +166,7 @@ public class LevelBuilder : MonoBehaviour
         this.levelScore = int.Parse(levelObjectInfo[1]);
         this.levelHighScore = int.Parse(levelObjectInfo[2]);
 
-        Point levelSize = new Point(lines[1].Length - 1, lines.Length - 1);
+        Point levelSize = new Point(lines[1].Length, lines.Length - 1);
 
         InstantiateNewLevel(levelSize);
 

@@ -1,0 +1,8 @@
+public enum Corner
+{
+	Square,
+	TopRight,
+	BottomLeft,
+	BottomRight,
+	TopLeft
+}

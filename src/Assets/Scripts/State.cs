@@ -1,0 +1,6 @@
+public enum State
+{
+	thinking,
+	running,
+	break_ending
+}

@@ -1,0 +1,6 @@
+public enum BarrierColor
+{
+	Red,
+	Purple,
+	Yellow
+}

@@ -1,0 +1,8 @@
+public enum Direction
+{
+	Up,
+	Right,
+	Down,
+	Left,
+	None
+}

@@ -1,0 +1,5 @@
+public class Priority
+{
+	public float distance;
+	public Tile target;
+}

@@ -73,8 +73,8 @@ namespace Example
 			Tile<Breakable>("Breakable", true, t => { t.phase2 = Arts(s + "breakable_phase2", 2); t.phase3 = Arts(s + "breakable_phase3", 2); });
 			Tile<Floor>("Floor", false, null);
 			Tile<Goal>("Goal", false, t => t.score = 500);
-			Tile<Collectable>("Powerup", true, t => t.score = 100);
-			Tile<CollectableHard>("PowerupHard", true, t => t.score = 250);
+			Tile<Collectable>("Powerup", true, t => { t.score = 100; t.clear = false; });
+			Tile<CollectableHard>("PowerupHard", true, t => { t.score = 250; t.clear = false; });
 			Tile<Switch>("Switch", true, t => { t.switchRed = Art(s + "switch_red"); t.switchPurple = Art(s + "switch_purple"); t.switchYellow = Art(s + "switch_yellow"); });
 			Tile<Wall>("Wall", false, t => { t.diagonalSprites = Arts(s + "wall_diagonal", 2); t.diagonalEdges = Arts(s + "wall_diagonal_edge", 2); });
 			Tile<gSwitch>("gSwitch", true, t => { t.downSprite = Art(s + "gswitch_down"); t.upSprite = Art(s + "gswitch_up"); });

@@ -24,6 +24,14 @@ public abstract class GameTest : IDisposable
 		Host.quit = false;
 		Host.dataPath = shipped;
 		Host.persistentDataPath = GameManager.persistentDataPath = save;
+		GameManager.showFB_chance = 5;
+		GameManager.showRate_chance = 6;
+		Restart();
+	}
+
+	// Starts the game again from the loading scene, reading the save folder anew.
+	protected void Restart()
+	{
 		GameManager.initialized = false;
 		SceneManager.LoadScene("loading");
 		Host.Frame();

@@ -228,7 +228,7 @@ public class Interface : MonoBehaviour
     }
     public void SetSpeed(float speed)
     {
-        if (speed < 1.5f)       // Cycles to the next speed.
+        if (speed < 1f)         // Cycles to the next speed.
             speed = GameManager.saveData.speed == 1.2f ? 2.8f : GameManager.saveData.speed == 2.8f ? 4f : 1.2f;
 
         GameManager.saveData.speed = speed;

@@ -69,7 +69,10 @@ public class LevelTests : GameTest
 		Play level = Open("energy-10-5", "path", "collect", "XXXXXXX", "XPU..GX", "XXXXXXX");
 		Walk("RRRR");
 		Assert.True(level.player.win);
+		Assert.NotEmpty(level.gui.dBoxes);
 		Do("wait 3");
+		Assert.Empty(level.gui.dBoxes);
+		Assert.Null(GameObject.Find("Score_Floater(Clone)"));
 		Assert.True(level.gui.endScore_Panel.activeSelf);
 		Assert.Equal(new[] { "Finish with 5 energy", "In one go", "Collect all gold" },
 			Enumerable.Range(1, 3).Select(i => Find<Text>("EndAchievement" + i + "/Text").text.Replace('\n', ' ')));

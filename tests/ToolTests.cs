@@ -46,10 +46,11 @@ public class ToolTests : GameTest
 		LevelBuilder builder = Object.FindObjectOfType<LevelBuilder>();
 		Assert.Equal(new[] { 5, 3, 12 }, new[] { builder.sizeX, builder.sizeY, builder.levelEnergy });
 		Assert.Equal("XP.GX", new string(Enumerable.Range(0, 5).Select(x => builder.placedCharacters[x, 1]).ToArray()));
-		GameManager.saveData.world = 1;
-		GameManager.saveData.level = 2;
-		UnityEngine.SceneManagement.SceneManager.LoadScene("level");
+		GameManager.saveData.scoreData.Add(new ScoreData { worldID = 1, levelID = 1 });
+		UnityEngine.SceneManagement.SceneManager.LoadScene("leveleditor");
 		Do("wait 0.1");
+		Assert.Equal("levelselect", Scene);
+		Do("click Level2");
 		Assert.Equal(12, Level.MaxHealth);
 		Walk("RR");
 		Assert.True(Level.player.win);

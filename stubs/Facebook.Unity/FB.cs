@@ -11,7 +11,7 @@ namespace Facebook.Unity
 	public interface IResult { }
 	public interface IShareResult : IResult { }
 
-	public enum ShareDialogMode { AUTOMATIC, NATIVE, WEB, FEED }
+	public enum ShareDialogMode { NATIVE, FEED }
 
 	public static class FB
 	{

@@ -8,14 +8,9 @@ namespace UnityEngine.EventSystems
 		void OnPointerUp(PointerEventData eventData);
 	}
 
-	public class BaseEventData
+	public class PointerEventData
 	{
-		public BaseEventData(EventSystem eventSystem) { }
-	}
-
-	public class PointerEventData : BaseEventData
-	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
+		public PointerEventData(EventSystem eventSystem) { }
 	}
 
 	public class EventSystem : MonoBehaviour

@@ -20,7 +20,6 @@ namespace UnityEngine.Events
 		List<UnityAction> persistent = new List<UnityAction>(), runtime = new List<UnityAction>();
 		public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
 		public void AddListener(UnityAction call) { runtime.Add(call); }
-		public void RemoveListener(UnityAction call) { runtime.Remove(call); }
 		public void RemoveAllListeners() { runtime.Clear(); }
 		public void Invoke() { foreach (UnityAction call in persistent.Concat(runtime).ToArray()) call(); }
 		internal override UnityEventBase CopyPersistent()
@@ -36,8 +35,6 @@ namespace UnityEngine.Events
 		List<UnityAction<T0>> persistent = new List<UnityAction<T0>>(), runtime = new List<UnityAction<T0>>();
 		public void AddPersistentListener(UnityAction<T0> call) { persistent.Add(call); }
 		public void AddListener(UnityAction<T0> call) { runtime.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { runtime.Remove(call); }
-		public void RemoveAllListeners() { runtime.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in persistent.Concat(runtime).ToArray()) call(arg0); }
 		internal override UnityEventBase CopyPersistent()
 		{

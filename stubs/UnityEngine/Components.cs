@@ -31,12 +31,10 @@ namespace UnityEngine
 
 	public class Material : Object
 	{
-		Dictionary<string, float> floats = new Dictionary<string, float>();
 		internal Material() { }
 		public Material(Shader shader) { this.shader = shader; }
 		public Shader shader { get; set; }
-		public void SetFloat(string name, float value) { floats[name] = value; }
-		public float GetFloat(string name) { return floats.TryGetValue(name, out float value) ? value : 0; }
+		public void SetFloat(string name, float value) { }
 	}
 
 	public class RenderTexture : Object
@@ -100,7 +98,6 @@ namespace UnityEngine
 	{
 		Vector3[] positions = new Vector3[2];
 		public void SetPosition(int index, Vector3 position) { positions[index] = position; }
-		public Vector3 GetPosition(int index) { return positions[index]; }
 	}
 
 	public class AnimationClip : Object
@@ -185,7 +182,6 @@ namespace UnityEngine
 		public bool isPlaying { get { return playing && !paused && clip != null && (loop || playedTime < clip.length); } }
 		public float time { get { return playedTime; } set { playedTime = value; } }
 		public void Play() { playing = true; paused = false; playedTime = 0; }
-		public void Stop() { playing = false; playedTime = 0; }
 		public void Pause() { paused = true; }
 		public void UnPause() { paused = false; }
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1) { }

@@ -55,7 +55,6 @@ namespace UnityEngine
 		[NonSerialized] internal Transform transformComponent;
 		[NonSerialized] internal bool asset, loading, kept, active = true;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -109,7 +108,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
@@ -149,7 +147,6 @@ namespace UnityEngine
 		public string tag { get { return owner.tag; } set { owner.tag = value; } }
 		public override string name { get { return owner.name; } set { owner.name = value; } }
 		public T GetComponent<T>() { return owner.GetComponent<T>(); }
-		public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return owner.GetComponentsInChildren<T>(includeInactive); }
 
 		// Advances the component's own state by one frame (animators, sounds); none by default.
@@ -178,12 +175,10 @@ namespace UnityEngine
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Runtime.StartCoroutine(this, routine); }
 		public void StopCoroutine(IEnumerator routine) { Runtime.coroutines.RemoveAll(c => c.routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Runtime.coroutines.Remove(routine); }
 		public void StopCoroutine(string methodName)
 		{
 			Runtime.coroutines.RemoveAll(c => c.owner == this && c.routine.GetType().Name.StartsWith("<" + methodName + ">"));
 		}
-		public void StopAllCoroutines() { Runtime.coroutines.RemoveAll(c => c.owner == this); }
 	}
 
 	public class Coroutine
@@ -277,7 +272,6 @@ namespace UnityEngine
 			get { return parentTransform == null ? localScale : Vector3.Scale(parentTransform.lossyScale, localScale); }
 		}
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
 		public void Translate(Vector3 translation) { position += rotation * translation; }
 
@@ -292,7 +286,6 @@ namespace UnityEngine
 			}
 			return t;
 		}
-		public Transform Find(string name) { return FindChild(name); }
 	}
 
 	public sealed class RectTransform : Transform

@@ -281,10 +281,8 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					bool serialized = type.Assembly == engine
-						? !field.IsNotSerialized
-						: !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
-					if (serialized && !field.IsInitOnly) field.SetValue(to, CopyValue(field.GetValue(from), field.FieldType, map));
+					bool kept = !field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly;
+					if (kept && (type.Assembly == engine || field.IsPublic || field.IsDefined(typeof(SerializeField)))) field.SetValue(to, CopyValue(field.GetValue(from), field.FieldType, map));
 				}
 			}
 		}
@@ -351,7 +349,6 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static bool isDebugBuild { get { return false; } }
-		public static void Log(object message) { Host.Log(message?.ToString()); }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration, bool depthTest) { }
 	}
 

@@ -13,7 +13,6 @@ namespace Example
 	public static class Commands
 	{
 		const string Usage = "usage: click NAME | slide NAME VALUE | drag X,Y X,Y ... | wait SECONDS | show | builder new W H ENERGY | builder place X Y C | builder save WORLD NAME | builder load WORLD NAME | quit";
-		const string ConfigChars = "123456B.GUHX\\/PZRCcgT◄►▲▼FWwVv+=";
 		static LevelBuilder builder;
 
 		public static bool Execute(string line)
@@ -126,7 +125,7 @@ namespace Example
 				GameObject go = new GameObject("Level Builder");
 				go.SetActive(false);
 				builder = go.AddComponent<LevelBuilder>();
-				builder.charToSprite = builder.availableObjects.Concat(builder.availableBlocks).Concat(ConfigChars).Distinct()
+				builder.charToSprite = builder.availableObjects.Concat(builder.availableBlocks).Concat(Config.tileSet.Keys).Distinct()
 					.Select(c => new LevelBuilder.CharToSprite(c, Resources.Load<Sprite>("LevelEditor/Sprites/tile_" + (int)c))).ToArray();
 				Object.DontDestroyOnLoad(go);
 				go.SetActive(true);

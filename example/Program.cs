@@ -17,6 +17,7 @@ namespace Example
 			Game.Register();
 			SceneManager.LoadScene("loading");
 			Host.Frame();
+			Host.Frame();
 			string line;
 			while ((line = Console.ReadLine()) != null && Commands.Execute(line)) { }
 		}

@@ -30,22 +30,21 @@ public class LevelTests : GameTest
 		Assert.Equal(2, GameManager.saveData.level);
 	}
 
-	[Theory]
-	[InlineData(1, 1)]
-	[InlineData(1, 2)]
-	[InlineData(1, 3)]
-	[InlineData(2, 1)]
-	public void EachShippedLevelOpensPaddedToTheScreenWithItsEnergy(int world, int number)
+	[Fact]
+	public void EachShippedLevelOpensPaddedToTheScreenWithItsEnergy()
 	{
-		GameManager.saveData.world = world;
-		GameManager.saveData.level = number;
-		UnityEngine.SceneManagement.SceneManager.LoadScene("level");
-		Do("wait 0.1");
-		Play level = Level;
-		Assert.True(level.MaxHealth > 0);
-		Assert.Equal(level.MaxHealth.ToString(), Find<Text>("HealthInfo/Health_Text/Health_Text_Live").text);
-		Assert.InRange((float)level.LevelWidth / level.LevelHeight, Camera.main.aspect - 0.5f, Camera.main.aspect + 0.5f);
-		Assert.Equal(level.LevelHeight, Show().Count(line => line.Length == level.LevelWidth && !line.Contains(':')));
+		foreach (string file in Directory.GetFiles(Path.Combine(shipped, "Resources/Play/Levels"), "lvl*.txt", SearchOption.AllDirectories))
+		{
+			GameManager.saveData.world = int.Parse(Path.GetFileName(Path.GetDirectoryName(file)));
+			GameManager.saveData.level = int.Parse(Path.GetFileNameWithoutExtension(file).Substring(3));
+			UnityEngine.SceneManagement.SceneManager.LoadScene("level");
+			Do("wait 0.1");
+			Play level = Level;
+			Assert.True(level.MaxHealth > 0, file);
+			Assert.Equal(level.MaxHealth.ToString(), Find<Text>("HealthInfo/Health_Text/Health_Text_Live").text);
+			Assert.InRange((float)level.LevelWidth / level.LevelHeight, Camera.main.aspect - 0.5f, Camera.main.aspect + 0.5f);
+			Assert.Equal(level.LevelHeight, Show().Count(line => line.Length == level.LevelWidth && !line.Contains(':')));
+		}
 	}
 
 	[Fact]

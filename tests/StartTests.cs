@@ -18,20 +18,20 @@ public class StartTests : GameTest
 		string[] lines = File.ReadAllLines(Path.Combine(save, "log.txt"));
 		Assert.Equal("==============BEGIN==============", lines[0]);
 		Assert.Equal("GameManager Logger is initialized!", lines[1]);
+		Assert.Contains("Created a new savedata", lines);
 	}
 
-	[Theory]
-	[InlineData("Play", "level")]
-	[InlineData("Levelselect", "levelselect")]
-	[InlineData("HelpInfo", "helpinfo")]
-	[InlineData("Settings", "settings")]
-	[InlineData("Leaderboards", "leaderboards")]
-	public void EachMainMenuButtonOpensItsSceneAndBackReturns(string button, string scene)
+	[Fact]
+	public void EachMainMenuButtonOpensItsSceneAndBackReturns()
 	{
-		Do("wait 2.5", "click " + button);
-		Assert.Equal(scene, Scene);
-		if (scene == "level") Do("click CloseTutorial", "click Pause", "click MainMenu");
-		else Do("click Back");
-		Assert.Equal("mainmenu", Scene);
+		Do("wait 2.5");
+		foreach (string button in new[] { "Levelselect", "HelpInfo", "Settings", "Leaderboards", "Play" })
+		{
+			Do("click " + button);
+			Assert.Equal(button.ToLower() == "play" ? "level" : button.ToLower(), Scene);
+			if (button == "Play") Do("click CloseTutorial", "click Pause", "click MainMenu");
+			else Do("click Back");
+			Assert.Equal("mainmenu", Scene);
+		}
 	}
 }

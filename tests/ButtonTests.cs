@@ -109,9 +109,11 @@ public class ButtonTests : GameTest
 		Assert.Equal(2, GameManager.saveData.level);
 		Do("click Back");
 		Assert.Equal("level", Scene);
-		Do("click Pause", "click MainMenu");
+		Do("click Speed", "click Pause", "click MainMenu");
 		Assert.Equal("mainmenu", Scene);
-		Assert.True(System.IO.File.Exists(System.IO.Path.Combine(save, "savedData.dat")));
+		GameManager.saveData = new SaveData();
+		Restart();
+		Assert.Equal(4f, GameManager.saveData.speed);
 		OpenPlain();
 		System.IO.File.Copy(System.IO.Path.Combine(data, "Resources/Play/Levels/1/lvl2.txt"), System.IO.Path.Combine(data, "Resources/Play/Levels/1/lvl3.txt"));
 		Do("click Pause", "click Pause");

@@ -225,8 +225,6 @@ namespace Example
 			Interface gui = play.gui = root.GetComponent<Interface>();
 			const string s = "Play/Sprites/";
 			gui.achievementSucceeded = Art(s + "achievement_succeeded");
-			gui.pauseButtonSprite = Art(s + "pause_button");
-			gui.playButtonSprite = Art(s + "play_button");
 			gui.speedButton1Sprite = Art(s + "speed_1");
 			gui.speedButton2Sprite = Art(s + "speed_2");
 			gui.speedButton4Sprite = Art(s + "speed_4");
@@ -249,12 +247,6 @@ namespace Example
 			gui.mainMenuButton = Btn("Pause", root, gui.ShowPause).gameObject;
 			Btn("Play", root, gui.Play);
 			gui.tutorialShow = Btn("TutorialShow", root, gui.ShowTutorial).gameObject;
-			gui.dropdown_panel = Make("Dropdown_Panel", root, RT);
-			gui.buttons_panel = Make("Buttons_Panel", root, RT);
-			gui.enemiesInfo = Make("EnemiesInfo", root, RT);
-			gui.collectablesInfo = Make("CollectablesInfo", root, RT);
-			gui.optionsButton = Make("Options", root, RT);
-			gui.pauseScreen = Make("PauseScreen", root, RT);
 
 			// Pause menu and its settings panel.
 			Transform pause = (gui.pauseMenu = Make("PauseMenu", root, RT)).transform;
@@ -322,7 +314,7 @@ namespace Example
 		{
 			GameObject help = Make("HelpInfo", ui, RT, typeof(HelpInfo), typeof(HelpInfoInterface));
 			HelpInfoInterface gui = help.GetComponent<HelpInfoInterface>();
-			Transform subject = (gui.helpSubject = help.GetComponent<HelpInfo>().helpSubject = Make("HelpSubject", ui, RT)).transform;
+			Transform subject = (gui.helpSubject = Make("HelpSubject", ui, RT)).transform;
 			GameObject animation = Picture("SubjectAnimation", subject).gameObject;
 			Animate(animation, "Animation1", "Animation2", "Animation3", "Animation4");
 			gui.subjectAnimator = animation.GetComponent<Animator>();

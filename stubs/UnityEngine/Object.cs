@@ -92,16 +92,6 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
-			if (type == typeof(RectTransform))
-			{
-				RectTransform rect = new RectTransform();
-				rect.CopyFrom(transform);
-				components[components.IndexOf(transform)] = rect;
-				rect.owner = this;
-				transformComponent.owner = null;
-				transformComponent = rect;
-				return rect;
-			}
 			Component component = Attach((Component)Activator.CreateInstance(type, true));
 			if (live && activeInHierarchy) Runtime.Wake(component);
 			return component;
@@ -205,18 +195,6 @@ namespace UnityEngine
 		public Vector3 localPosition { get; set; }
 		public Quaternion localRotation { get; set; } = Quaternion.identity;
 		public Vector3 localScale { get; set; } = Vector3.one;
-
-		internal virtual void CopyFrom(Transform other)
-		{
-			localPosition = other.localPosition;
-			localRotation = other.localRotation;
-			localScale = other.localScale;
-			parentTransform = other.parentTransform;
-			children = other.children;
-			if (parentTransform != null) parentTransform.children[parentTransform.children.IndexOf(other)] = this;
-			foreach (Transform child in children) child.parentTransform = this;
-		}
-
 		public Transform parent { get { return parentTransform; } set { SetParent(value); } }
 		public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
 		public int childCount { get { return children.Count; } }
@@ -294,15 +272,5 @@ namespace UnityEngine
 		public Vector2 offsetMax { get; set; }
 		public Vector2 sizeDelta { get { return offsetMax - offsetMin; } set { offsetMax = offsetMin + value; } }
 		public Rect rect { get { return new Rect(0, 0, sizeDelta.x, sizeDelta.y); } }
-
-		internal override void CopyFrom(Transform other)
-		{
-			base.CopyFrom(other);
-			if (other is RectTransform rectTransform)
-			{
-				offsetMin = rectTransform.offsetMin;
-				offsetMax = rectTransform.offsetMax;
-			}
-		}
 	}
 }

@@ -160,7 +160,7 @@ namespace Example
 			});
 		}
 
-		static readonly int[] levelsPerWorld = { 3, 1 };
+		static readonly int[] levelsPerWorld = { 6, 1 };
 
 		static void RegisterScenes()
 		{

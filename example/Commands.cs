@@ -43,13 +43,18 @@ namespace Example
 			{
 				Host.Log(e.GetType().Name + " in " + words[0] + ": " + e.Message);
 			}
-			// A scene that has just opened gets its first frames (Start, then its clones' Start) before the next input.
+			Settle(scene);
+			return !Host.quit;
+		}
+
+		// A scene that has just opened gets its first frames (Start, then its clones' Start) before the next input.
+		public static void Settle(Scene scene)
+		{
 			while (SceneManager.GetActiveScene() != scene && !Host.quit)
 			{
 				scene = SceneManager.GetActiveScene();
 				Frames(2);
 			}
-			return !Host.quit;
 		}
 
 		static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }

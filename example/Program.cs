@@ -15,15 +15,10 @@ namespace Example
 			Host.dataPath = Path.Combine(root != null ? root.FullName : Directory.GetCurrentDirectory(), "src", "Assets");
 			Host.persistentDataPath = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "MineGame")).FullName;
 			Game.Register();
+			Scene none = SceneManager.GetActiveScene();
 			SceneManager.LoadScene(args.Length > 0 ? args[0] : "loading");
-			// Each scene that opens (the editor's playtest hands on to level select) gets its first frames before the first input.
-			Scene scene;
-			do
-			{
-				scene = SceneManager.GetActiveScene();
-				Host.Frame();
-				Host.Frame();
-			} while (scene != SceneManager.GetActiveScene());
+			Host.Frame();
+			Commands.Settle(none);
 			string line;
 			while ((line = Console.ReadLine()) != null && Commands.Execute(line)) { }
 		}

@@ -26,6 +26,7 @@ public abstract class GameTest : IDisposable
 		Host.persistentDataPath = GameManager.persistentDataPath = save;
 		GameManager.showFB_chance = 5;
 		GameManager.showRate_chance = 6;
+		GameManager.testLevelFullPath = string.Empty;
 		Restart();
 	}
 

@@ -35,6 +35,7 @@ public class RuleTests : GameTest
 		Assert.Equal(At(start, 1, 1), faller.tile);
 		Walk("RRR");
 		Assert.Equal(At(start, -1, 0), slider.tile);
+		Assert.Equal(-45, slider.targetRotation);
 		Assert.Equal(At(start, 1, 0), faller.tile);
 		Assert.False(level.player.died);
 		Assert.Equal(1, level.gui.enemiesKilled);

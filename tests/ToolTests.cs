@@ -54,6 +54,12 @@ public class ToolTests : GameTest
 		Assert.Equal(12, Level.MaxHealth);
 		Walk("RR");
 		Assert.True(Level.player.win);
+		File.WriteAllText(file, "7 0 0\nXXXX\nXPGX\nXXXX");
+		GameManager.testLevelFullPath = file;
+		UnityEngine.SceneManagement.SceneManager.LoadScene("level");
+		Do("wait 0.1");
+		Assert.Equal("level", Scene);
+		Assert.Equal(7, Level.MaxHealth);
 	}
 
 	[Fact]
@@ -75,12 +81,15 @@ public class ToolTests : GameTest
 		GameManager.saveData.world = 2;
 		GameManager.saveData.musicVol = 0.5f;
 		GameManager.SaveScore(new System.Collections.Generic.List<Achievement> { new Achievement.DoPathOnce { successful = true } }, 1);
+		GameManager.SaveScore(new System.Collections.Generic.List<Achievement> { new Achievement.DoPathOnce() }, 0);
 		GameManager.saveData = new SaveData();
 		Restart();
 		SaveData saved = GameManager.saveData;
 		Assert.Equal(new[] { 3, 2 }, new[] { saved.level, saved.world });
 		Assert.Equal(0.5f, saved.musicVol);
-		Assert.True(saved.scoreData.Single(s => s.worldID == 2 && s.levelID == 3).path);
+		ScoreData score = saved.scoreData.Single(s => s.worldID == 2 && s.levelID == 3);
+		Assert.True(score.path);
+		Assert.Equal(1, score.stars);
 	}
 
 	[Fact]

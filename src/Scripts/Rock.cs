@@ -52,13 +52,13 @@ public static class RockAI
         {
             order = level.rocks.OrderBy(x => x.tile.y).
                 GroupBy(x => x.tile.y).
-                Select(group => group.ToList().OrderBy(x => x.tile.x).Where(x => !x.target));
+                Select(group => group.ToList().OrderBy(x => x.tile.x).Where(x => !x.target).ToList());
         }
         else if (level.Gravity == Direction.Up)
         {
             order = level.rocks.OrderByDescending(x => x.tile.y).
                 GroupBy(x => x.tile.y).
-                Select(group => group.ToList().OrderByDescending(x => x.tile.x).Where(x => !x.target));
+                Select(group => group.ToList().OrderByDescending(x => x.tile.x).Where(x => !x.target).ToList());
         }
         foreach (IEnumerable<Rock> group in order)
         {

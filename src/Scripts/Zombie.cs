@@ -14,7 +14,7 @@ public class Zombie : Enemy
     {
         if (StateController.state == State.thinking || !chasing || !target || level.player.win)
         {
-            if (movingAnims.Contains(Animations.CurrentAnim(animator)) || ((Animations.CurrentAnim(animator) != "ZombieIdle" || Animations.CurrentAnim(animator) != "ZombieIdleClimb") &&
+            if (movingAnims.Contains(Animations.CurrentAnim(animator)) || ((Animations.CurrentAnim(animator) != "ZombieIdle" && Animations.CurrentAnim(animator) != "ZombieIdleClimb") &&
                  Animations.TimePlayed(animator) >= 0.9f)) {
                 if (!level.GetTile(transform.position, Direction.Down).clear)
                 {

@@ -20,6 +20,7 @@ namespace UnityEngine.Events
 		List<UnityAction> persistent = new List<UnityAction>(), runtime = new List<UnityAction>();
 		public void AddPersistentListener(UnityAction call) { persistent.Add(call); }
 		public void AddListener(UnityAction call) { runtime.Add(call); }
+		public void RemoveListener(UnityAction call) { runtime.Remove(call); }
 		public void RemoveAllListeners() { runtime.Clear(); }
 		public void Invoke() { foreach (UnityAction call in persistent.Concat(runtime).ToArray()) call(); }
 		internal override UnityEventBase CopyPersistent()

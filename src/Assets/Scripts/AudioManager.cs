@@ -53,7 +53,11 @@ public static class Audio{
 
 		track2.mute = true;
 
-		Resources.FindObjectsOfTypeAll<Button> ().ToList ().ForEach (x => x.onClick.AddListener (() => PlaySound (GameManager.sfx_buttonclick)));
+		Resources.FindObjectsOfTypeAll<Button> ().ToList ().ForEach (x => { x.onClick.RemoveListener (PlayClick); x.onClick.AddListener (PlayClick); });
+	}
+
+	static void PlayClick(){
+		PlaySound (GameManager.sfx_buttonclick);
 	}
 
 	public static IEnumerator Switch(AudioClip t1, AudioClip t2){

@@ -12,6 +12,11 @@ public class Saturation : MonoBehaviour
 		intermediateRT = new RenderTexture (Screen.width, Screen.height, 0);
     }
 
+    void OnDestroy(){
+		DestroyImmediate(material);
+		DestroyImmediate(intermediateRT);
+    }
+
 	void OnRenderImage (RenderTexture source, RenderTexture destination){
 		if(intensity == 0){
 			Graphics.Blit(source, destination);

@@ -53,7 +53,8 @@ public static class StateController {
 			foreach (Animator l in Object.FindObjectsOfType<Animator>())
 				Animations.Pause (l, true);
 			Audio.Pause (true);
-			Camera.main.GetComponent<Saturation> ().intensity = 0.5f;
+			if (Camera.main)
+				Camera.main.GetComponent<Saturation> ().intensity = 0.5f;
 		} else {
 			foreach (Animator l in Object.FindObjectsOfType<Animator>())
 				Animations.Pause (l, false);

@@ -63,8 +63,9 @@ public class Enemy : Entity
 
             if (Vector3.Distance(player.prevPosition, a.target.transform.position) < Vector3.Distance(player.prevPosition, b.target.transform.position))
                 return -1;
-            else
+            else if (Vector3.Distance(player.prevPosition, a.target.transform.position) > Vector3.Distance(player.prevPosition, b.target.transform.position))
                 return 1;
+            return 0;
         }
     }
 
@@ -104,6 +105,6 @@ public class Enemy : Entity
             level.crawlers.Remove(this as Crawler);
         }
 
-        Destroy(this);
+        Destroy(gameObject);
     }
 }

@@ -332,7 +332,7 @@ public static class GameManager
 
     private static ScoreData CreateScoreData(ScoreData scoreData, List<Achievement> achievements, int stars)
     {
-        scoreData.stars = stars;
+        scoreData.stars = System.Math.Max(scoreData.stars, stars);
         scoreData.maxstars = achievements.Count;
         foreach (Achievement ach in achievements)
         {

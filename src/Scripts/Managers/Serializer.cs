@@ -12,7 +12,7 @@ internal class Serializer
         try
         {
             BinaryFormatter bf = new BinaryFormatter();
-            FileStream file = File.Create(GameManager.persistentDataPath + Path.DirectorySeparatorChar + "savedData.dat");
+            using FileStream file = File.Create(GameManager.persistentDataPath + Path.DirectorySeparatorChar + "savedData.dat");
             bf.Serialize(file, GameManager.saveData);
 
             file.Close();
@@ -33,7 +33,7 @@ internal class Serializer
             {
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Binder = new SaveDataBinder();
-                FileStream file = File.Open(GameManager.persistentDataPath + Path.DirectorySeparatorChar + "savedData.dat", FileMode.Open);
+                using FileStream file = File.Open(GameManager.persistentDataPath + Path.DirectorySeparatorChar + "savedData.dat", FileMode.Open);
                 GameManager.saveData = bf.Deserialize(file) as SaveData;
 
                 file.Close();

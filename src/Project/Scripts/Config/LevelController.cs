@@ -26,8 +26,8 @@ public static class LevelController
                 Serializer.SerializeData();
             }
 
-            // Load the level data from resources.
-            string level_level = null;
+            // Load the level data from the test level file, else from resources.
+            string level_level = GameManager.testLevelFullPath != string.Empty ? System.IO.File.ReadAllText(GameManager.testLevelFullPath) : null;
             if (level_level == null)
                 level_level = Resources.Load<TextAsset>("Play/Levels/" + GameManager.saveData.world + "/lvl" + GameManager.saveData.level).text;            
 

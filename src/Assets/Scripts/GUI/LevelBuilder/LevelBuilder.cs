@@ -157,6 +157,7 @@ public class LevelBuilder : MonoBehaviour
         SetLevelPath(path);
 
         string content = reader.ReadToEnd();
+        reader.Close();
         string[] lines = content.Replace("\r", string.Empty).Split('\n');
 
         levelName = path.Split('/').Last().Split('.').First();
@@ -311,7 +312,7 @@ public class LevelBuilder : MonoBehaviour
                 }
                 else if (x < min.x + remove.x && y < min.y + remove.y)
                 {
-                    DestroyImmediate(placedSprites[x, y]);
+                    DestroyImmediate(placedSprites[x, y].gameObject);
                 }
                 else
                 {

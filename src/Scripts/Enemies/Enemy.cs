@@ -61,11 +61,7 @@ public class Enemy : Entity
             else if (a.distance < b.distance)
                 return 1;
 
-            if (Vector3.Distance(player.prevPosition, a.target.transform.position) < Vector3.Distance(player.prevPosition, b.target.transform.position))
-                return -1;
-            else if (Vector3.Distance(player.prevPosition, a.target.transform.position) > Vector3.Distance(player.prevPosition, b.target.transform.position))
-                return 1;
-            return 0;
+            return Vector3.Distance(player.prevPosition, a.target.transform.position).CompareTo(Vector3.Distance(player.prevPosition, b.target.transform.position));
         }
     }
 

@@ -20,14 +20,12 @@ public class Freeze : Tile
 		if (!frozen)
 		{
 			RockAI.frozen = true;
-			Rock[] array = Object.FindObjectsOfType<Rock>();
-			foreach (Rock rock in array)
+			foreach (Rock rock in Object.FindObjectsOfType<Rock>())
 			{
 				Sprite sprite = rock.GetComponent<SpriteRenderer>().sprite;
 				rock.GetComponent<SpriteRenderer>().sprite = rock.freezeSprites[int.Parse(sprite.name[sprite.name.Length - 1].ToString()) - 1];
 			}
-			Freeze[] array2 = Object.FindObjectsOfType<Freeze>();
-			foreach (Freeze freeze in array2)
+			foreach (Freeze freeze in Object.FindObjectsOfType<Freeze>())
 			{
 				freeze.frozen = true;
 				freeze.foreground.GetComponent<SpriteRenderer>().sprite = on;
@@ -37,17 +35,15 @@ public class Freeze : Tile
 		else if (frozen)
 		{
 			RockAI.frozen = false;
-			Rock[] array3 = Object.FindObjectsOfType<Rock>();
-			foreach (Rock rock2 in array3)
+			foreach (Rock rock in Object.FindObjectsOfType<Rock>())
 			{
-				Sprite sprite2 = rock2.GetComponent<SpriteRenderer>().sprite;
-				rock2.GetComponent<SpriteRenderer>().sprite = rock2.sprites[int.Parse(sprite2.name[sprite2.name.Length - 1].ToString()) - 1];
+				Sprite sprite = rock.GetComponent<SpriteRenderer>().sprite;
+				rock.GetComponent<SpriteRenderer>().sprite = rock.sprites[int.Parse(sprite.name[sprite.name.Length - 1].ToString()) - 1];
 			}
-			Freeze[] array4 = Object.FindObjectsOfType<Freeze>();
-			foreach (Freeze freeze2 in array4)
+			foreach (Freeze freeze in Object.FindObjectsOfType<Freeze>())
 			{
-				freeze2.frozen = false;
-				freeze2.foreground.GetComponent<SpriteRenderer>().sprite = off;
+				freeze.frozen = false;
+				freeze.foreground.GetComponent<SpriteRenderer>().sprite = off;
 			}
 			Audio.PlaySound(GameManager.sfx_freezeoff);
 		}

@@ -16,13 +16,11 @@ public class Goal : Tile
 			level.gui.mainMenuButton.GetComponent<Button>().interactable = false;
 			level.gui.resetButton.GetComponent<Button>().interactable = false;
 			level.gui.speedButton.GetComponent<Button>().interactable = false;
-			Image[] componentsInChildren = level.gui.healthInfo.GetComponentsInChildren<Image>();
-			foreach (Image image in componentsInChildren)
+			foreach (Image image in level.gui.healthInfo.GetComponentsInChildren<Image>())
 			{
 				image.color = new Color(image.color.r, image.color.g, image.color.b, 0.5f);
 			}
-			Text[] componentsInChildren2 = level.gui.healthInfo.GetComponentsInChildren<Text>();
-			foreach (Text text in componentsInChildren2)
+			foreach (Text text in level.gui.healthInfo.GetComponentsInChildren<Text>())
 			{
 				text.color = new Color(text.color.r, text.color.g, text.color.b, 0.5f);
 			}

@@ -7,8 +7,7 @@ public class Teleport : Tile
 	public override void CollisionEvent(Entity entity)
 	{
 		base.CollisionEvent(entity);
-		Teleport[] array = Object.FindObjectsOfType<Teleport>();
-		foreach (Teleport teleport in array)
+		foreach (Teleport teleport in Object.FindObjectsOfType<Teleport>())
 		{
 			if (teleport != this && entity as Rock != null && !teleport.entities.OfType<Rock>().Any())
 			{
@@ -27,8 +26,7 @@ public class Teleport : Tile
 	public override void EnterEvent(Entity entity)
 	{
 		base.EnterEvent(entity);
-		Teleport[] array = Object.FindObjectsOfType<Teleport>();
-		foreach (Teleport teleport in array)
+		foreach (Teleport teleport in Object.FindObjectsOfType<Teleport>())
 		{
 			if (teleport != this && entity as Rock != null && !teleport.entities.OfType<Rock>().Any())
 			{

@@ -24,21 +24,19 @@ public class gSwitch : Tile
 		{
 			level.Gravity = Direction.Down;
 		}
-		Rock[] array = Object.FindObjectsOfType<Rock>();
-		foreach (Rock rock in array)
+		foreach (Rock rock in Object.FindObjectsOfType<Rock>())
 		{
 			rock.direction = level.Gravity;
 		}
-		gSwitch[] array2 = Object.FindObjectsOfType<gSwitch>();
-		foreach (gSwitch gSwitch in array2)
+		foreach (gSwitch gravitySwitch in Object.FindObjectsOfType<gSwitch>())
 		{
-			if (gSwitch.foreground.GetComponent<SpriteRenderer>().sprite == downSprite)
+			if (gravitySwitch.foreground.GetComponent<SpriteRenderer>().sprite == downSprite)
 			{
-				gSwitch.foreground.GetComponent<SpriteRenderer>().sprite = upSprite;
+				gravitySwitch.foreground.GetComponent<SpriteRenderer>().sprite = upSprite;
 			}
-			else if (gSwitch.foreground.GetComponent<SpriteRenderer>().sprite == upSprite)
+			else if (gravitySwitch.foreground.GetComponent<SpriteRenderer>().sprite == upSprite)
 			{
-				gSwitch.foreground.GetComponent<SpriteRenderer>().sprite = downSprite;
+				gravitySwitch.foreground.GetComponent<SpriteRenderer>().sprite = downSprite;
 			}
 		}
 	}

@@ -375,8 +375,8 @@ public static class PlayerAI
                     entity.hitBoxTarget) || (level.player.hitBoxTarget == entity.hitBoxTile && 
                     entity.hitBoxTarget == null && !entity.markedToDie))
                 {
-                    level.player.diedFrom = (Vector2)(level.player.hitBoxTarget.transform.position -
-                        level.player.tile.transform.position);
+                    level.player.diedFrom = level.player.hitBoxTarget.transform.position -
+                        level.player.tile.transform.position;
                     level.player.markedToDie = true;
                     return;
                 }

@@ -16,7 +16,7 @@ public static class Audio{
 
 	public static void Initialize(){
 		if(musicPlayer == null){
-			musicPlayer = (GameObject)Object.Instantiate (GameManager.go_music);
+			musicPlayer = Object.Instantiate (GameManager.go_music);
 
 			mb = musicPlayer.AddComponent<MonoBehaviourclass> ();
 

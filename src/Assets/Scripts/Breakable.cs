@@ -33,7 +33,7 @@ public class Breakable : Tile
 		{
 			base.EnterEvent(entity);
 		}
-		else if ((bool)(entity as Player))
+		else if (entity as Player)
 		{
 			if (entity.facing == Direction.Down || entity.facing == Direction.Up)
 			{

@@ -12,7 +12,7 @@ public class Collectable : Tile
 	public override void CollisionEvent(Entity entity)
 	{
 		base.CollisionEvent(entity);
-		if ((bool)(entity as Player) && available)
+		if (entity as Player && available)
 		{
 			score = defaultScore;
 			Clear = true;

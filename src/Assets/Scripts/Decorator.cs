@@ -13,7 +13,7 @@ public class Decorator : MonoBehaviour{
 				if(Play.Random.NextDouble() >= 0.85f){
 					Wall wall = level.GetTile(t.transform.position, Direction.Down) as Wall;
 					if(t.Clear && wall && wall.corner == Corner.Square && t as Floor && t.entities.Count == 0){
-						GameObject go = (GameObject)Object.Instantiate(GameManager.go_spriteRender);
+						GameObject go = Object.Instantiate(GameManager.go_spriteRender);
 						go.name = d.name;
 						go.transform.SetParent(t.transform, false);
 						go.GetComponent<SpriteRenderer>().sprite = d;
@@ -40,7 +40,7 @@ public class Decorator : MonoBehaviour{
 						if(surround == null || surround as Wall == null || (surround as Wall).corner != Corner.Square)
 							allThere = false;
 					if(allThere){
-						GameObject go = (GameObject)Object.Instantiate(GameManager.go_spriteRender);
+						GameObject go = Object.Instantiate(GameManager.go_spriteRender);
 						go.name = d.name;
 						go.transform.SetParent(t.transform, false);
 						go.GetComponent<SpriteRenderer>().sprite = d;

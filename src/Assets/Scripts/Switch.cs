@@ -21,19 +21,19 @@ public class Switch : Tile
 	protected override void Start()
 	{
 		base.Start();
-		if (level.GetTile(base.transform.position, Direction.Down) as Wall != null)
+		if (level.GetTile(transform.position, Direction.Down) as Wall != null)
 		{
 			foreground.transform.rotation = Quaternion.Euler(0f, 0f, 0f);
 		}
-		else if (level.GetTile(base.transform.position, Direction.Right) as Wall != null)
+		else if (level.GetTile(transform.position, Direction.Right) as Wall != null)
 		{
 			foreground.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
 		}
-		else if (level.GetTile(base.transform.position, Direction.Up) as Wall != null)
+		else if (level.GetTile(transform.position, Direction.Up) as Wall != null)
 		{
 			foreground.transform.rotation = Quaternion.Euler(0f, 0f, 180f);
 		}
-		else if (level.GetTile(base.transform.position, Direction.Left) as Wall != null)
+		else if (level.GetTile(transform.position, Direction.Left) as Wall != null)
 		{
 			foreground.transform.rotation = Quaternion.Euler(0f, 0f, 270f);
 		}
@@ -41,15 +41,15 @@ public class Switch : Tile
 		{
 		default:
 			barrierColor = BarrierColor.Red;
-			base.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = switchRed;
+			transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = switchRed;
 			break;
 		case '3':
 			barrierColor = BarrierColor.Purple;
-			base.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = switchPurple;
+			transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = switchPurple;
 			break;
 		case '5':
 			barrierColor = BarrierColor.Yellow;
-			base.transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = switchYellow;
+			transform.GetChild(0).GetComponent<SpriteRenderer>().sprite = switchYellow;
 			break;
 		}
 	}

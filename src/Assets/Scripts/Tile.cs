@@ -67,7 +67,7 @@ public abstract class Tile : MonoBehaviour
 		entities = new List<Entity>();
 		if (Play.Random != null && SceneManager.GetActiveScene() != SceneManager.GetSceneByName("leveleditor"))
 		{
-			if ((bool)foreground)
+			if (foreground)
 			{
 				Tile component = Config.GetDefaultTile().GetComponent<Tile>();
 				if (component.sprites.Length > 0)
@@ -79,7 +79,7 @@ public abstract class Tile : MonoBehaviour
 					GetComponent<SpriteRenderer>().sprite = null;
 				}
 				foreground = Object.Instantiate(foreground);
-				foreground.transform.SetParent(base.transform, false);
+				foreground.transform.SetParent(transform, false);
 				if (sprites.Length > 0)
 				{
 					foreground.GetComponent<SpriteRenderer>().sprite = sprites[Play.Random.Next(sprites.Length)];
@@ -121,7 +121,7 @@ public abstract class Tile : MonoBehaviour
 		if (entity as Player != null)
 		{
 			level.gui.UpdateHealth(health, false);
-			level.gui.UpdateScore(score, base.transform.position);
+			level.gui.UpdateScore(score, transform.position);
 		}
 	}
 
@@ -179,22 +179,22 @@ public abstract class Tile : MonoBehaviour
 
 	protected void AddEdges()
 	{
-		Tile tile = level.GetTile((Vector2)base.transform.position, Direction.Right);
+		Tile tile = level.GetTile(transform.position, Direction.Right);
 		if (tile != null && tile.GetType() != GetType())
 		{
 			AddEdge(90f, tile);
 		}
-		tile = level.GetTile((Vector2)base.transform.position, Direction.Down);
+		tile = level.GetTile(transform.position, Direction.Down);
 		if (tile != null && tile.GetType() != GetType())
 		{
 			AddEdge(0f, tile);
 		}
-		tile = level.GetTile((Vector2)base.transform.position, Direction.Left);
+		tile = level.GetTile(transform.position, Direction.Left);
 		if (tile != null && tile.GetType() != GetType())
 		{
 			AddEdge(270f, tile);
 		}
-		tile = level.GetTile((Vector2)base.transform.position, Direction.Up);
+		tile = level.GetTile(transform.position, Direction.Up);
 		if (tile != null && tile.GetType() != GetType())
 		{
 			AddEdge(180f, tile);
@@ -205,17 +205,17 @@ public abstract class Tile : MonoBehaviour
 	{
 		GameObject gameObject = Object.Instantiate(GameManager.go_spriteRender);
 		gameObject.name = "Edge";
-		if ((bool)foreground)
+		if (foreground)
 		{
 			gameObject.transform.SetParent(foreground.transform, false);
 		}
 		else
 		{
-			gameObject.transform.SetParent(base.transform, false);
+			gameObject.transform.SetParent(transform, false);
 		}
 		gameObject.transform.rotation = Quaternion.Euler(0f, 0f, rotation);
 		gameObject.GetComponent<SpriteRenderer>().sortingOrder = 8;
-		if ((bool)sprite)
+		if (sprite)
 		{
 			gameObject.GetComponent<SpriteRenderer>().sprite = sprite;
 			return;

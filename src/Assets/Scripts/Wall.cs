@@ -56,22 +56,22 @@ public class Wall : Tile
 	{
 		if (character == '\\')
 		{
-			if (level.GetTile(base.transform.position, Direction.Down) as Wall)
+			if (level.GetTile(transform.position, Direction.Down) as Wall)
 			{
 				corner = Corner.BottomLeft;
 			}
-			else if (level.GetTile(base.transform.position, Direction.Up) as Wall)
+			else if (level.GetTile(transform.position, Direction.Up) as Wall)
 			{
 				corner = Corner.TopRight;
 			}
 		}
 		else if (character == '/')
 		{
-			if (level.GetTile(base.transform.position, Direction.Down) as Wall)
+			if (level.GetTile(transform.position, Direction.Down) as Wall)
 			{
 				corner = Corner.BottomRight;
 			}
-			else if (level.GetTile(base.transform.position, Direction.Up) as Wall)
+			else if (level.GetTile(transform.position, Direction.Up) as Wall)
 			{
 				corner = Corner.TopLeft;
 			}
@@ -89,19 +89,19 @@ public class Wall : Tile
 		{
 		case Corner.TopRight:
 			GetComponent<SpriteRenderer>().sprite = diagonalSprites[Play.Random.Next(diagonalSprites.Length)];
-			base.transform.localScale = new Vector3(1f, -1f, 1f);
+			transform.localScale = new Vector3(1f, -1f, 1f);
 			break;
 		case Corner.BottomLeft:
 			GetComponent<SpriteRenderer>().sprite = diagonalSprites[Play.Random.Next(diagonalSprites.Length)];
-			base.transform.localScale = new Vector3(-1f, 1f, 1f);
+			transform.localScale = new Vector3(-1f, 1f, 1f);
 			break;
 		case Corner.BottomRight:
 			GetComponent<SpriteRenderer>().sprite = diagonalSprites[Play.Random.Next(diagonalSprites.Length)];
-			base.transform.localScale = new Vector3(1f, 1f, 1f);
+			transform.localScale = new Vector3(1f, 1f, 1f);
 			break;
 		case Corner.TopLeft:
 			GetComponent<SpriteRenderer>().sprite = diagonalSprites[Play.Random.Next(diagonalSprites.Length)];
-			base.transform.localScale = new Vector3(-1f, -1f, 1f);
+			transform.localScale = new Vector3(-1f, -1f, 1f);
 			break;
 		}
 	}

@@ -77,12 +77,12 @@ public class Bomb : Tile
         {
             if(tile as Bomb != null && tile != this)
             {
-                Bomb bomb = (tile as Bomb);
+                Bomb bomb = tile as Bomb;
                 if (!bomb.Primed || bomb.Countdown > (level.Turn + 1))
                 {
-                    (tile as Bomb).Primed = true;
-                    (tile as Bomb).Countdown = level.Turn + 1;
-                    Animations.Animate((tile as Bomb).foreground.GetComponent<Animator>(), "Bomb3");
+                    bomb.Primed = true;
+                    bomb.Countdown = level.Turn + 1;
+                    Animations.Animate(bomb.foreground.GetComponent<Animator>(), "Bomb3");
                 }
             }
             if (tile.entities.OfType<Enemy>().Any())

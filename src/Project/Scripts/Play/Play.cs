@@ -132,7 +132,7 @@ public class Play : MonoBehaviour
 				{
 					string[] meta = rows[0].Split();
 					Vector2 spritePosition = new Vector2( int.Parse(meta[1]), int.Parse(meta[2]));
-					SpriteRender temp = Instantiate(GameManager.go_spriteRender, (Vector3)spritePosition, Quaternion.identity).GetComponent<SpriteRender>();
+					SpriteRender temp = Instantiate(GameManager.go_spriteRender, spritePosition, Quaternion.identity).GetComponent<SpriteRender>();
 					temp.SetSprite(meta[3]);
 				}
 				catch (Exception e) { Logger.Log("Could not spawn sprite: " + rows[0], "log"); Logger.Log(e.Message, "log"); }
@@ -296,12 +296,12 @@ public class Play : MonoBehaviour
 		GameObject tileObj = Config.GetTileFromChar(character, this);
 		if (tileObj.GetComponent<Tile>() != null)
 		{
-			grid[x][y] = (Instantiate(tileObj, new Vector3(x, y, 0), Quaternion.identity) as GameObject).GetComponent<Tile>();
+			grid[x][y] = Instantiate(tileObj, new Vector3(x, y, 0), Quaternion.identity).GetComponent<Tile>();
 		}
 		else
 		{
-			grid[x][y] = (Instantiate(Config.GetDefaultTile(), new Vector3(x, y, 0), Quaternion.identity) as GameObject).GetComponent<Tile>();
-			grid[x][y].entities = new List<Entity>{(Instantiate(tileObj, Vector3.zero, Quaternion.identity) as GameObject).GetComponent<Entity>()};
+			grid[x][y] = Instantiate(Config.GetDefaultTile(), new Vector3(x, y, 0), Quaternion.identity).GetComponent<Tile>();
+			grid[x][y].entities = new List<Entity>{Instantiate(tileObj, Vector3.zero, Quaternion.identity).GetComponent<Entity>()};
 			grid[x][y].entities[0].transform.SetParent(grid[x][y].transform, false);
 			grid[x][y].entities[0].tile = grid[x][y];
 			grid[x][y].entities[0].hitBoxTile = grid[x][y];

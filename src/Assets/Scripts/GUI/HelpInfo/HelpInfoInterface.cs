@@ -99,9 +99,9 @@ public class HelpInfoInterface : MonoBehaviour {
 		int check = 0;
 
 		foreach (GameObject go in GameManager.helpInfoListObjects) {
-			GameObject newInfo = Instantiate (objectInformation) as GameObject;
+			GameObject newInfo = Instantiate (objectInformation);
 			newInfo.transform.SetParent (objectGrid.transform, false);
-			GameObject newObject = Instantiate (go) as GameObject;
+			GameObject newObject = Instantiate (go);
 
 			newInfo.transform.FindChild("Title").GetComponent<Text>().text = go.name;
 

@@ -69,10 +69,10 @@ public abstract class Tile : MonoBehaviour
 		{
 			if (foreground)
 			{
-				Tile component = Config.GetDefaultTile().GetComponent<Tile>();
-				if (component.sprites.Length > 0)
+				Tile defaultTile = Config.GetDefaultTile().GetComponent<Tile>();
+				if (defaultTile.sprites.Length > 0)
 				{
-					GetComponent<SpriteRenderer>().sprite = component.sprites[Play.Random.Next(component.sprites.Length)];
+					GetComponent<SpriteRenderer>().sprite = defaultTile.sprites[Play.Random.Next(defaultTile.sprites.Length)];
 				}
 				else
 				{
@@ -203,35 +203,35 @@ public abstract class Tile : MonoBehaviour
 
 	protected void AddEdge(float rotation = 0f, Tile otherTile = null, Sprite sprite = null)
 	{
-		GameObject gameObject = Object.Instantiate(GameManager.go_spriteRender);
-		gameObject.name = "Edge";
+		GameObject edge = Object.Instantiate(GameManager.go_spriteRender);
+		edge.name = "Edge";
 		if (foreground)
 		{
-			gameObject.transform.SetParent(foreground.transform, false);
+			edge.transform.SetParent(foreground.transform, false);
 		}
 		else
 		{
-			gameObject.transform.SetParent(transform, false);
+			edge.transform.SetParent(transform, false);
 		}
-		gameObject.transform.rotation = Quaternion.Euler(0f, 0f, rotation);
-		gameObject.GetComponent<SpriteRenderer>().sortingOrder = 8;
+		edge.transform.rotation = Quaternion.Euler(0f, 0f, rotation);
+		edge.GetComponent<SpriteRenderer>().sortingOrder = 8;
 		if (sprite)
 		{
-			gameObject.GetComponent<SpriteRenderer>().sprite = sprite;
+			edge.GetComponent<SpriteRenderer>().sprite = sprite;
 			return;
 		}
 		Wall wall = otherTile as Wall;
 		if (rotation == 0f && floors.Length > 0 && wall != null && wall.corner == Corner.Square)
 		{
-			gameObject.GetComponent<SpriteRenderer>().sprite = floors[Play.Random.Next(floors.Length)];
+			edge.GetComponent<SpriteRenderer>().sprite = floors[Play.Random.Next(floors.Length)];
 		}
 		else if (edges.Length > 0)
 		{
-			gameObject.GetComponent<SpriteRenderer>().sprite = edges[Play.Random.Next(edges.Length)];
+			edge.GetComponent<SpriteRenderer>().sprite = edges[Play.Random.Next(edges.Length)];
 		}
 		else
 		{
-			Object.Destroy(gameObject);
+			Object.Destroy(edge);
 		}
 	}
 }

@@ -27,11 +27,11 @@ public static class LevelController
             }
 
             // Load the level data from the test level file, else from resources.
-            string level_level = GameManager.testLevelFullPath != string.Empty ? System.IO.File.ReadAllText(GameManager.testLevelFullPath) : null;
-            if (level_level == null)
-                level_level = Resources.Load<TextAsset>("Play/Levels/" + GameManager.saveData.world + "/lvl" + GameManager.saveData.level).text;            
+            string levelData = GameManager.testLevelFullPath != string.Empty ? System.IO.File.ReadAllText(GameManager.testLevelFullPath) : null;
+            if (levelData == null)
+                levelData = Resources.Load<TextAsset>("Play/Levels/" + GameManager.saveData.world + "/lvl" + GameManager.saveData.level).text;            
 
-            return level_level;
+            return levelData;
         }
         catch
         {

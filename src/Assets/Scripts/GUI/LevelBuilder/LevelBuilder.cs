@@ -289,7 +289,7 @@ public class LevelBuilder : MonoBehaviour
         Point min = new Point(Math.Min(originalSize.x, size.x), Math.Min(originalSize.y, size.y));
         Point max = new Point(Math.Max(originalSize.x, size.x), Math.Max(originalSize.y, size.y));
 
-        Point num = new Point(Mathf.Clamp(size.x - originalSize.x, 0, max.x), Mathf.Clamp(size.y - originalSize.y, 0, max.y));
+        Point add = new Point(Mathf.Clamp(size.x - originalSize.x, 0, max.x), Mathf.Clamp(size.y - originalSize.y, 0, max.y));
         Point remove = new Point(Mathf.Clamp(originalSize.x - size.x, 0, max.x), Mathf.Clamp(originalSize.y - size.y, 0, max.y));
 
         SpriteRenderer[,] newSprites = new SpriteRenderer[size.x, size.y];
@@ -304,7 +304,7 @@ public class LevelBuilder : MonoBehaviour
                     newSprites[x, y] = placedSprites[x, y];
                     newChars[x, y] = placedCharacters[x, y];
                 }
-                else if (x < min.x + num.x && y < min.y + num.y)
+                else if (x < min.x + add.x && y < min.y + add.y)
                 {
                     newSprites[x, y] = InstantiateTile(new Vector2(x, y)).AddComponent<SpriteRenderer>();
                     newSprites[x, y].sprite = GetSpriteBasedOnChar(defaultChar);
